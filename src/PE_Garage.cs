@@ -167,8 +167,8 @@ public class PE_Garage : MonoBehaviour {
         GM = FindObjectOfType<PE_GameManager>();
         PM = FindObjectOfType<PE_ParkingManager>();
         SM = FindObjectOfType<PE_SoundManager>();
-        // The stored index is added to CarIndex rather than assigned, so it lands on the saved car
-        // only while CarIndex is 0.
+        // SwitchCar steps from CarIndex, so it starts from 0 to land on the saved car.
+        CarIndex = 0;
         SwitchCar(PlayerPrefs.GetInt("SelectedCar"));
         enabled = true;
         GM.SetCameraMode(PE_GameManager.CameraMode.Orbit, OrbitTarget.gameObject);
@@ -471,7 +471,7 @@ public class PE_Garage : MonoBehaviour {
     /// <summary>
     /// Alpha always comes back as 255. A string shorter than six characters throws.
     /// </summary>
-    Color HexToColor (string hex) {
+    public static Color HexToColor (string hex) {
         byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
         byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
         byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
