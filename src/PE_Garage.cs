@@ -464,8 +464,7 @@ public class PE_Garage : MonoBehaviour {
     /// "FF8000".
     /// </summary>
     string ColorToHex (Color32 color) {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     /// <summary>
