@@ -90,8 +90,7 @@ static void ShowObject (GameObject go) {
 static string Format (object v) {
     switch (v) {
         case Material m:
-            Color32 c = m.color;
-            return "#" + c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+            return "#" + PE_Garage.ColorToHex(m.color);
         case Object o:
             return o == null ? "none" : o.name;
         case null:

@@ -463,7 +463,7 @@ public class PE_Garage : MonoBehaviour {
     /// Alpha is dropped, giving six hex digits, RRGGBB. Red 255, green 128, blue 0 becomes
     /// "FF8000".
     /// </summary>
-    string ColorToHex (Color32 color) {
+    public static string ColorToHex (Color32 color) {
         return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
